@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Mvc;
 
 using FGFinal.Models;
 
@@ -7,6 +8,8 @@ using Microsoft.Web.Infrastructure.DynamicModuleHelper;
 
 using Ninject;
 using Ninject.Web.Common;
+
+[assembly: PreApplicationStartMethod(typeof(FGFinal.App_Start.NinjectWebCommon), "Start")]
 
 namespace FGFinal.App_Start {
     public static class NinjectWebCommon {
@@ -38,6 +41,7 @@ namespace FGFinal.App_Start {
             kernel.Bind<IHttpModule>().To<HttpApplicationInitializationHttpModule>();
 
             RegisterServices(kernel);
+            DependencyResolver.SetResolver(t => kernel.TryGet(t), t => kernel.GetAll(t));
             return kernel;
         }
 

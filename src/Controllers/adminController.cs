@@ -161,7 +161,7 @@ namespace FGFinal.Controllers {
             for (int i = 0; i < Request.Files.Count; i++) {
                 HttpPostedFileBase Uploads = Request.Files[i];
                 string fileName = Path.GetFileName(Uploads.FileName);
-                string folder = Path.GetFullPath(Server.MapPath("~\\images\\itemss\\"));
+                string folder = Path.GetFullPath(Server.MapPath("~/images/itemss/"));
                 if (string.IsNullOrEmpty(fileName)) {
                     continue;
                 }

@@ -1,0 +1,1 @@
+<%@ Application Inherits="FGFinal.MvcApplication" Language="C#" %>

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+
+namespace FGFinal.Models {
+    public interface IAdmin1 {
+        List<menuP> admM();
+        void editM(menuP m);
+        menuP detailM(int id);
+    }
+
+    public class Admin1 : IAdmin1 {
+        foodGEntitiesS ent = new foodGEntitiesS();
+
+        public List<menuP> admM() {
+            return ent.menuPs.ToList();
+        }
+
+        public void editM(menuP m) {
+            ent.Entry(m).State = EntityState.Modified;
+            ent.SaveChanges();
+        }
+
+        public menuP detailM(int id) {
+            return ent.menuPs.Find(id);
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Data.Common;
+using System.Data.Entity;
+using System.Data.Entity.Core.Common;
+using System.Data.Entity.Infrastructure;
+using System.Data.SQLite;
+using System.Data.SQLite.EF6;
+
+namespace FGFinal.Models {
+    public class foodGEntitiesS : DbContext {
+        public foodGEntitiesS() : base("name=foodGEntitiesS") { }
+
+        public DbSet<menuP> menuPs { get; set; }
+        public DbSet<selected> selecteds { get; set; }
+        public DbSet<userInfo> userInfoes { get; set; }
+        public DbSet<user> users { get; set; }
+    }
+
+    public class menuP {
+        public int id { get; set; }
+        public string itemName { get; set; }
+        public string type { get; set; }
+        public int price { get; set; }
+        public int quantity { get; set; }
+    }
+
+    public class selected {
+        public int id { get; set; }
+        public string name { get; set; }
+        public string itemName { get; set; }
+        public int price { get; set; }
+        public int quantity { get; set; }
+    }
+
+    public class userInfo {
+        public int id { get; set; }
+        public string name { get; set; }
+        public string email { get; set; }
+        public string phone { get; set; }
+    }
+
+    public class user {
+        public int id { get; set; }
+        public string name { get; set; }
+        public string password { get; set; }
+    }
+
+    // SQLite stands in for the SQL Server database: EF reaches it through this configuration.
+    public class SQLiteConfiguration : DbConfiguration, IDbProviderFactoryResolver {
+        public SQLiteConfiguration() {
+            SetProviderFactory("System.Data.SQLite", SQLiteFactory.Instance);
+            SetProviderServices("System.Data.SQLite", (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
+            SetProviderFactoryResolver(this);
+            SetDatabaseInitializer<foodGEntitiesS>(null);
+        }
+
+        public DbProviderFactory ResolveProviderFactory(DbConnection connection) {
+            return connection is SQLiteConnection ? SQLiteFactory.Instance : DbProviderFactories.GetFactory(connection);
+        }
+    }
+}
