@@ -44,13 +44,12 @@ namespace FGFinal.Models {
         public string password { get; set; }
     }
 
-    // SQLite stands in for the SQL Server database: EF reaches it through this configuration.
+    // EF reaches SQLite, standing in for SQL Server, through this.
     public class SQLiteConfiguration : DbConfiguration, IDbProviderFactoryResolver {
         public SQLiteConfiguration() {
             SetProviderFactory("System.Data.SQLite", SQLiteFactory.Instance);
             SetProviderServices("System.Data.SQLite", (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
             SetProviderFactoryResolver(this);
-            SetDatabaseInitializer<foodGEntitiesS>(null);
         }
 
         public DbProviderFactory ResolveProviderFactory(DbConnection connection) {
