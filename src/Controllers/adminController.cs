@@ -80,6 +80,9 @@ namespace FGFinal.Controllers {
 
         [HttpPost]
         public ActionResult Edit(menuP m) {
+            if (Session["user"] == null) {
+                return RedirectToAction("signin", "Home");
+            }
             repo.editM(m);
             return RedirectToAction("admin");
         }
@@ -108,8 +111,14 @@ namespace FGFinal.Controllers {
 
         [HttpPost, ActionName("Delete")]
         public ActionResult DeleteConfirmed(int id) {
+            if (Session["user"] == null) {
+                return RedirectToAction("signin", "Home");
+            }
             foodGEntitiesS ent = new foodGEntitiesS();
             menuP menu = ent.menuPs.Find(id);
+            if (menu == null) {
+                return HttpNotFound();
+            }
             ent.menuPs.Remove(menu);
             ent.SaveChanges();
             return RedirectToAction("admin");
@@ -126,6 +135,9 @@ namespace FGFinal.Controllers {
 
         public ActionResult viewUser() {
             ViewBag.y = 7;
+            if (Session["user"] == null) {
+                return RedirectToAction("signin", "Home");
+            }
             if (Session["user"].ToString() == "admin") {
                 foodGEntitiesS ent = new foodGEntitiesS();
                 return View(ent.userInfoes.ToList());
@@ -151,6 +163,9 @@ namespace FGFinal.Controllers {
 
         [HttpPost]
         public ActionResult createMenu() {
+            if (Session["user"] == null) {
+                return RedirectToAction("signin", "Home");
+            }
             menuP m = new menuP();
             foodGEntitiesS ent = new foodGEntitiesS();
 
@@ -162,7 +177,7 @@ namespace FGFinal.Controllers {
                 HttpPostedFileBase Uploads = Request.Files[i];
                 string fileName = Path.GetFileName(Uploads.FileName);
                 string folder = Path.GetFullPath(Server.MapPath("~/images/itemss/"));
-                if (string.IsNullOrEmpty(fileName)) {
+                if (string.IsNullOrEmpty(fileName) || !new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(fileName).ToLower())) {
                     continue;
                 }
                 string target = Path.GetFullPath(Path.Combine(folder, fileName));
@@ -208,6 +223,9 @@ namespace FGFinal.Controllers {
         
          public ActionResult chpaswd() {
             ViewBag.y = 3;
+            if (Session["user"] == null) {
+                return RedirectToAction("signin", "Home");
+            }
             if (Session["user"].ToString() == "admin") {
                 return View();
             }
@@ -220,6 +238,9 @@ namespace FGFinal.Controllers {
 
         [HttpPost]
         public ActionResult chp() {
+            if (Session["user"] == null) {
+                return RedirectToAction("signin", "Home");
+            }
             foodGEntitiesS ent = new foodGEntitiesS();
             menuP p = new menuP();
 
@@ -252,7 +273,7 @@ namespace FGFinal.Controllers {
                     de.itemName = m.itemName;
                     de.type = m.type;
                     de.price = m.price;
-                    SearchDB.Add(m);
+                    SearchDB.Add(de);
                 }
             }
             return Json(SearchDB, JsonRequestBehavior.AllowGet);

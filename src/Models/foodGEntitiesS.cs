@@ -7,8 +7,6 @@ using System.Data.SQLite.EF6;
 
 namespace FGFinal.Models {
     public class foodGEntitiesS : DbContext {
-        public foodGEntitiesS() : base("name=foodGEntitiesS") { }
-
         public DbSet<menuP> menuPs { get; set; }
         public DbSet<selected> selecteds { get; set; }
         public DbSet<userInfo> userInfoes { get; set; }
@@ -44,7 +42,7 @@ namespace FGFinal.Models {
         public string password { get; set; }
     }
 
-    // EF reaches SQLite, standing in for SQL Server, through this.
+    // SQLite stands in for SQL Server.
     public class SQLiteConfiguration : DbConfiguration, IDbProviderFactoryResolver {
         public SQLiteConfiguration() {
             SetProviderFactory("System.Data.SQLite", SQLiteFactory.Instance);
@@ -52,8 +50,7 @@ namespace FGFinal.Models {
             SetProviderFactoryResolver(this);
         }
 
-        public DbProviderFactory ResolveProviderFactory(DbConnection connection) {
-            return connection is SQLiteConnection ? SQLiteFactory.Instance : DbProviderFactories.GetFactory(connection);
-        }
+        public DbProviderFactory ResolveProviderFactory(DbConnection connection) =>
+            connection is SQLiteConnection ? SQLiteFactory.Instance : DbProviderFactories.GetFactory(connection);
     }
 }
