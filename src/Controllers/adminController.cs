@@ -177,7 +177,7 @@ namespace FGFinal.Controllers {
                 HttpPostedFileBase Uploads = Request.Files[i];
                 string fileName = Path.GetFileName(Uploads.FileName);
                 string folder = Path.GetFullPath(Server.MapPath("~/images/itemss/"));
-                if (string.IsNullOrEmpty(fileName) || !new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(fileName).ToLower())) {
+                if (string.IsNullOrEmpty(fileName) || !new[] { ".jpg", ".jpeg", ".png", ".gif", ".webp" }.Contains(Path.GetExtension(fileName).ToLower())) {
                     continue;
                 }
                 string target = Path.GetFullPath(Path.Combine(folder, fileName));
