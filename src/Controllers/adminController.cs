@@ -9,10 +9,10 @@ using FGFinal.Models;
 namespace FGFinal.Controllers {
     public class adminController : Controller {
 
-        Admin1 repo;
+        IAdmin1 repo;
 
         public adminController(IAdmin1 u) {
-            repo = (Admin1)u;
+            repo = u;
         }
 
         public ActionResult admin() {
@@ -185,9 +185,8 @@ namespace FGFinal.Controllers {
                 if (targetDir == null || !string.Equals(targetDir.TrimEnd(Path.DirectorySeparatorChar), folder.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)) {
                     continue;
                 }
-                string Type = Server.UrlEncode(fileName);
                 Uploads.SaveAs(target);
-                m.type = Type;
+                m.type = Server.UrlEncode(fileName);
             }
 
             m.itemName = itemName;
@@ -210,8 +209,7 @@ namespace FGFinal.Controllers {
             }
 
             else if (Session["user"].ToString() == "admin") {
-                menuP my = new menuP();
-                return View(my);
+                return View(new menuP());
             } else {
                 return RedirectToAction("signin", "Home");
             }
@@ -242,7 +240,6 @@ namespace FGFinal.Controllers {
                 return RedirectToAction("signin", "Home");
             }
             foodGEntitiesS ent = new foodGEntitiesS();
-            menuP p = new menuP();
 
             var name = Request["name"];
             var old = Request["old"];
@@ -262,7 +259,6 @@ namespace FGFinal.Controllers {
 
         public JsonResult getSearchItemN(string key) {
             foodGEntitiesS ent = new foodGEntitiesS();
-            var searchItem = Request["search"];
             Console.WriteLine(key);
             List<menuP> SearchDB = new List<menuP>();
             var list = (from u in ent.menuPs where u.itemName.Equals(key) select u);
