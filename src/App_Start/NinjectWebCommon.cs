@@ -51,7 +51,7 @@ namespace FGFinal.App_Start {
         /// <param name="kernel">The kernel.</param>
         private static void RegisterServices(IKernel kernel) {
             kernel.Bind<IUserRepository>().To<UserRepository>();
-            kernel.Bind<IAdmin1>().To<Admin1>();
+            kernel.Bind<IMenuRepository>().To<MenuRepository>();
         }
     }
 }

@@ -9,9 +9,9 @@ using FGFinal.Models;
 namespace FGFinal.Controllers {
     public class adminController : Controller {
 
-        IAdmin1 repo;
+        IMenuRepository repo;
 
-        public adminController(IAdmin1 u) {
+        public adminController(IMenuRepository u) {
             repo = u;
         }
 

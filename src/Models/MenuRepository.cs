@@ -3,13 +3,13 @@ using System.Data.Entity;
 using System.Linq;
 
 namespace FGFinal.Models {
-    public interface IAdmin1 {
+    public interface IMenuRepository {
         List<menuP> admM();
         void editM(menuP m);
         menuP detailM(int id);
     }
 
-    public class Admin1 : IAdmin1 {
+    public class MenuRepository : IMenuRepository {
         foodGEntitiesS ent = new foodGEntitiesS();
 
         public List<menuP> admM() {
