@@ -22,7 +22,7 @@ namespace FGFinal.Controllers {
                 return RedirectToAction("signin", "Home");
             }
             else if (Session["user"].ToString().Equals("admin")) {
-                List<menuP> item = repo.admM();
+                List<menuP> item = repo.menuList();
                 return View(item);
             }
 

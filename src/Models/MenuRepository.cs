@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace FGFinal.Models {
     public interface IMenuRepository {
-        List<menuP> admM();
+        List<menuP> menuList();
         void editM(menuP m);
         menuP detailM(int id);
     }
@@ -12,7 +12,7 @@ namespace FGFinal.Models {
     public class MenuRepository : IMenuRepository {
         foodGEntitiesS ent = new foodGEntitiesS();
 
-        public List<menuP> admM() {
+        public List<menuP> menuList() {
             return ent.menuPs.ToList();
         }
 
