@@ -16,7 +16,7 @@ namespace FGFinal.Controllers {
         }
 
         public ActionResult admin() {
-            ViewBag.y = 4;
+            ViewBag.tab = 4;
             
             if (Session["user"] == null) {
                 return RedirectToAction("signin", "Home");
@@ -33,7 +33,7 @@ namespace FGFinal.Controllers {
 
         public ActionResult report() {
             foodGEntitiesS ent = new foodGEntitiesS();
-            ViewBag.y = 6;
+            ViewBag.tab = 6;
 
             if (Session["user"] == null || Session["user"].ToString() == "admin") {
                 if (Session["user"] == null) {
@@ -56,12 +56,12 @@ namespace FGFinal.Controllers {
         }
 
         public ActionResult adminMain() {
-            ViewBag.y = 1;
+            ViewBag.tab = 1;
             return View();
         }
 
         public ActionResult Edit(int id = 0) {
-            ViewBag.y = 4;
+            ViewBag.tab = 4;
             if (Session["user"] == null) {
                 return RedirectToAction("signin", "Home");
             }
@@ -94,7 +94,7 @@ namespace FGFinal.Controllers {
         }
 
         public ActionResult Delete(int id = 0) {
-            ViewBag.y = 4;
+            ViewBag.tab = 4;
             if (Session["user"] == null) {
                 return RedirectToAction("signin", "Home");
             }
@@ -134,7 +134,7 @@ namespace FGFinal.Controllers {
         }
 
         public ActionResult viewUser() {
-            ViewBag.y = 7;
+            ViewBag.tab = 7;
             if (Session["user"] == null) {
                 return RedirectToAction("signin", "Home");
             }
@@ -149,7 +149,7 @@ namespace FGFinal.Controllers {
         }
 
         public ActionResult Create() {
-            ViewBag.y = 2;
+            ViewBag.tab = 2;
             String nm = Convert.ToString(Session["user"]);
             if (Session["user"] == null) {
                 return RedirectToAction("signin", "Home");
@@ -220,7 +220,7 @@ namespace FGFinal.Controllers {
         
         
          public ActionResult chpaswd() {
-            ViewBag.y = 3;
+            ViewBag.tab = 3;
             if (Session["user"] == null) {
                 return RedirectToAction("signin", "Home");
             }
