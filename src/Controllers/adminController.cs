@@ -22,8 +22,8 @@ namespace FGFinal.Controllers {
                 return RedirectToAction("signin", "Home");
             }
             else if (Session["user"].ToString().Equals("admin")) {
-                List<menuP> item = repo.menuList();
-                return View(item);
+                List<menuP> items = repo.menuList();
+                return View(items);
             }
 
             else {
@@ -260,7 +260,7 @@ namespace FGFinal.Controllers {
         public JsonResult getSearchItemN(string key) {
             foodGEntitiesS ent = new foodGEntitiesS();
             Console.WriteLine(key);
-            List<menuP> SearchDB = new List<menuP>();
+            List<menuP> results = new List<menuP>();
             var list = (from u in ent.menuPs where u.itemName.Equals(key) select u);
             if (list.Any()) {
                 menuP de;
@@ -269,10 +269,10 @@ namespace FGFinal.Controllers {
                     de.itemName = m.itemName;
                     de.type = m.type;
                     de.price = m.price;
-                    SearchDB.Add(de);
+                    results.Add(de);
                 }
             }
-            return Json(SearchDB, JsonRequestBehavior.AllowGet);
+            return Json(results, JsonRequestBehavior.AllowGet);
         }
 
 
